@@ -18,10 +18,15 @@ namespace I2CCMD {
             System.Console.WriteLine("打开控制页");
             exitAct = act;
             // The constructor returns before this task runs; callers must wait for ready rather
-            // than assume page4cp is set. The task is discarded, so its exceptions go only to the
-            // console.
+            // than assume page4cp is set. The task is discarded, so its errors are caught and
+            // written to the console.
             _ = System.Threading.Tasks.Task.Run(async () => {
-                page4cp = browser.NewPageAsync().Result;
+                try {
+                    page4cp = browser.NewPageAsync().Result;
+                } catch (Exception e) {
+                    System.Console.WriteLine("打开控制页 错误：" + e.Message);
+                    return;
+                }
                 try {
                     // A failed or slow navigation (100000 ms timeout) is only logged, and setup
                     // continues on whatever page loaded.
