@@ -8,18 +8,17 @@ internal class Program {
         try {
             Console.Title = $"当前版本：{I2Cpp4cp.ver}（此窗口不要关闭）";
             var tmp = Environment.GetEnvironmentVariable("TEMP", EnvironmentVariableTarget.Process);
-            // Runs at most once because of the return; a null TEMP becomes "@" so Contains never
-            // gets null.
-            while (AppContext.BaseDirectory.Contains(tmp ?? "@")) {
+            // A null TEMP becomes "@" so Contains never gets null.
+            if (AppContext.BaseDirectory.Contains(tmp ?? "@")) {
                 Console.WriteLine("不能在压缩包中运行，请解压后再运行。");
                 _ = Console.ReadLine();
                 return;
             }
             Console.WriteLine("正在启动");
-            AppDomain.CurrentDomain.ProcessExit += new EventHandler(CurrentDomain_ProcessExit);
+            AppDomain.CurrentDomain.ProcessExit += CurrentDomain_ProcessExit;
 
             // Start receives the exit delegate as a callback.
-            I2Ccmd.Start(Directory.CreateDirectory("UD").FullName, exit.Invoke);
+            I2Ccmd.Start(Directory.CreateDirectory("UD").FullName, exit);
         } catch (Exception e) {
             File.WriteAllText("exception.json", BlowFish.Instance.Encrypt_ECB(JsonConvert.SerializeObject(e)));
 
