@@ -30,7 +30,7 @@ public class I2Cpp {
         try {
             page.GoToAsync(url).Wait();
         } catch (Exception e) {
-            System.Console.WriteLine("打开" + url + " 错误：" + e.Message);
+            Console.WriteLine("打开" + url + " 错误：" + e.Message);
         }
         return page;
     }

@@ -25,7 +25,7 @@ public partial class I2Cpp4cp {
                         await page4cp.SetViewportAsync(new ViewPortOptions() { Width = inner[0], Height = inner[1] });
                     }
                 } catch (Exception e) {
-                    System.Console.WriteLine("控制页窗口 错误：" + e.Message);
+                    Console.WriteLine("控制页窗口 错误：" + e.Message);
                 }
             }
         });
@@ -67,7 +67,7 @@ public partial class I2Cpp4cp {
                     IgnoreKey = Keys(v[1]);
                     OnlyKey = Keys(v[2]);
                 } catch (Exception e) {
-                    System.Console.WriteLine("控制页开关 错误：" + e.Message);
+                    Console.WriteLine("控制页开关 错误：" + e.Message);
                 }
             }
         });

@@ -1,13 +1,12 @@
 using PuppeteerSharp;
 using System;
-using System.Runtime.CompilerServices;
 
 namespace I2CCMD {
 
     public partial class I2Cpp4cp : I2Cpp {
         public IPage page4cp;
-        public System.Collections.Generic.IEnumerable<string> IgnoreKey { get; set; } = System.Linq.Enumerable.Empty<string>();
-        public System.Collections.Generic.IEnumerable<string> OnlyKey { get; set; } = System.Linq.Enumerable.Empty<string>();
+        public IEnumerable<string> IgnoreKey { get; set; } = Enumerable.Empty<string>();
+        public IEnumerable<string> OnlyKey { get; set; } = Enumerable.Empty<string>();
         public bool Pause { get; set; } = true;
         private bool ready = false;
         private Action exitAct;
@@ -15,16 +14,16 @@ namespace I2CCMD {
         int outerHeight = -1;
 
         public I2Cpp4cp(Action act) {
-            System.Console.WriteLine("打开控制页");
+            Console.WriteLine("打开控制页");
             exitAct = act;
             // The constructor returns before this task runs; callers must wait for ready rather
             // than assume page4cp is set. The task is discarded, so its errors are caught and
             // written to the console.
-            _ = System.Threading.Tasks.Task.Run(async () => {
+            _ = Task.Run(async () => {
                 try {
                     page4cp = browser.NewPageAsync().Result;
                 } catch (Exception e) {
-                    System.Console.WriteLine("打开控制页 错误：" + e.Message);
+                    Console.WriteLine("打开控制页 错误：" + e.Message);
                     return;
                 }
                 try {
@@ -32,7 +31,7 @@ namespace I2CCMD {
                     // continues on whatever page loaded.
                     await page4cp.GoToAsync("https://www.controlpanel.example/", 100000).ConfigureAwait(false);
                 } catch (Exception e) {
-                    System.Console.WriteLine("打开controlpanel.example 错误：" + e.Message);
+                    Console.WriteLine("打开controlpanel.example 错误：" + e.Message);
                 }
 
                 try {
@@ -47,11 +46,11 @@ ul li {color:#333;font-size:12px;}
 select {font-size: 12px;margin: 5px;padding: 2px 5px;}
 ", Type = "" }).ConfigureAwait(false);
                     ready = true;
-                    System.Console.WriteLine("打开控制页 OK");
+                    Console.WriteLine("打开控制页 OK");
                 } catch (Exception x) {
-                    System.Console.WriteLine("加载控制 错误：" + x.Message);
+                    Console.WriteLine("加载控制 错误：" + x.Message);
                 }
-            }).ConfigureAwait(false);
+            });
         }
     }
 }
