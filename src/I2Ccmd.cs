@@ -30,7 +30,7 @@ namespace I2CCMD
                 return 200;
             });
             i2Cpp47icp.checkWindow();
-            Func<int, string, int,int> fun = (userid, name,cityid) =>
+            Func<int, string, int,int> onReport = (userid, name,cityid) =>
             {
                 // initDelay runs once per process, on the first report after the lead tool is
                 // signed in; the static flag is never reset, so a later re-login does not repeat
@@ -48,7 +48,7 @@ namespace I2CCMD
                 }
                 return 200;
             };
-            i2Cpp47icp.StartMonitor(fun);
+            i2Cpp47icp.StartMonitor(onReport);
 
             i2Cpp4Crm.checkWindow(); 
 
@@ -63,7 +63,7 @@ namespace I2CCMD
                 "");
 
             i2Cpp4cp.MonitorPause();
-            Func<string, int> fun1 = (name) =>
+            Func<string, int> testName = (name) =>
             {
                 // Test names must be non-blank and longer than five characters; a CRM check here
                 // passes 0 for the user and city ids.
@@ -75,24 +75,24 @@ namespace I2CCMD
                 }
                 return 200;
             };
-            i2Cpp4cp.MonitorTest(fun1);
+            i2Cpp4cp.MonitorTest(testName);
 
-            Func<string, int> fun2 = (msg) =>
+            Func<string, int> icpAlert = (msg) =>
             {
                 i2Cpp4cp.IcpAlert(msg);
                 return 200;
             };
 
-            i2Cpp47icp.MonitorSignIn(fun2, true);
+            i2Cpp47icp.MonitorSignIn(icpAlert, true);
 
-            Func<string, int> fun3 = (msg) =>
+            Func<string, int> crmAlert = (msg) =>
             {
                 i2Cpp4cp.CrmAlert(msg);
                 Console.WriteLine(msg);
                 return 200;
             };
 
-            i2Cpp4Crm.MonitorSignin(fun3);
+            i2Cpp4Crm.MonitorSignin(crmAlert);
 
             // Sleep prevention is requested for the thread that called Start.
             SystemSleep.PreventForCurrentThread(true);
